@@ -122,7 +122,7 @@ private string url_skor_ekle = "http://highscore.example/add_high.php?";
 	public void checkFile(){
 		if(System.IO.File.Exists(fileName)){
 			Debug.Log ("Dosya Var");
-			stringToEdit = System.IO.File.ReadAllText(fileName);
+			stringToEdit = System.IO.File.ReadAllText(fileName).TrimEnd('\r', '\n');
 		}
 		else{
 			
