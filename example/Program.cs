@@ -18,9 +18,10 @@ public static class Game
 			Console.Write(Command(line));
 	}
 
+	static Game() => LayerMask.layers.Add("Destroyer");
+
 	public static void Begin(bool touch)
 	{
-		LayerMask.layers.Add("Destroyer");
 		Driver.levels = new List<Action> { () => Level(true, touch), () => Level(false, touch) };
 		Driver.Load(0);
 	}

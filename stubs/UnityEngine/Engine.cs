@@ -254,8 +254,9 @@ namespace UnityEngine
 			var next = new List<Touch>();
 			foreach (var touch in touches.Where(t => t.phase != TouchPhase.Ended))
 			{
-				var moved = fingers.TryGetValue(touch.fingerId, out var position) && (position.x != touch.position.x || position.y != touch.position.y);
-				var phase = !fingers.ContainsKey(touch.fingerId) ? TouchPhase.Ended : moved ? TouchPhase.Moved : TouchPhase.Stationary;
+				var down = fingers.TryGetValue(touch.fingerId, out var position);
+				var moved = down && (position.x != touch.position.x || position.y != touch.position.y);
+				var phase = !down ? TouchPhase.Ended : moved ? TouchPhase.Moved : TouchPhase.Stationary;
 				next.Add(new Touch { fingerId = touch.fingerId, position = moved ? position : touch.position, phase = phase });
 			}
 			foreach (var finger in fingers.Where(f => !next.Any(t => t.fingerId == f.Key)))
