@@ -83,23 +83,22 @@ public static class Game
 		instantiator.LeadDestroyers = new List<LeadDestroyer>();
 		for (int i = 0; i < (touch ? 2 : 1); i++)
 		{
-			var blade = Box("Lead Destroyer", 0, 0, 0, 1, 1);
-			blade.tag = "Player";
+			var blade = Box("Lead Destroyer", 0, 0, 0, 1, 1, "Player");
 			blade.collider.isTrigger = true;
 			blade.AddComponent<Renderer>();
 			blade.AddComponent<TrailRenderer>().enabled = false;
 			instantiator.LeadDestroyers.Add(blade.AddComponent<LeadDestroyer>());
 		}
 
-		instantiator.quit = Box("Quit", 3, 0, 0, 2, 1);
+		instantiator.quit = Box("Quit", 3, 0, 0, 2, 1, "Quit");
 		if (menu)
 		{
-			instantiator.play = Box("Play", -3, 0, 0, 2, 1);
+			instantiator.play = Box("Play", -3, 0, 0, 2, 1, "Play");
 			instantiator.play.AddComponent<Rotate>();
 			instantiator.quit.AddComponent<Rotate>();
 			return;
 		}
-		instantiator.retry = Box("Retry", -3, 0, 0, 2, 1);
+		instantiator.retry = Box("Retry", -3, 0, 0, 2, 1, "Retry");
 		instantiator.retry.SetActive(false);
 		instantiator.quit.SetActive(false);
 		background.AddComponent<textureChanger>().textures = new[] { new Texture { name = "sky" }, new Texture { name = "dusk" }, new Texture { name = "night" } };
@@ -112,19 +111,17 @@ public static class Game
 		floor.fallenText = Text("FallenText", string.Empty);
 	}
 
-	// An object with a collider sized by its scale; its name is its tag where the tags below name it.
-	static GameObject Box(string name, float x, float y, float z, float width, float height)
+	// An object with a collider sized by its scale.
+	static GameObject Box(string name, float x, float y, float z, float width, float height, string tag = "Untagged")
 	{
-		var box = new GameObject(name);
-		if (ballTags.Contains(name) || name == "Play" || name == "Retry" || name == "Quit")
-			box.tag = name;
+		var box = new GameObject(name) { tag = tag };
 		box.transform.position = new Vector3(x, y, z);
 		box.transform.localScale = new Vector3(width, height, 1);
 		box.AddComponent<Collider>();
 		return box;
 	}
 
-	static Transform[] Prefabs(string[] names) => names.Select(n => Driver.Prefab(Box(n, 0, 0, 0, 1, 1)).transform).ToArray();
+	static Transform[] Prefabs(string[] names) => names.Select(n => Driver.Prefab(Box(n, 0, 0, 0, 1, 1, n)).transform).ToArray();
 
 	static AudioClip[] Clips(string name) => new[] { new AudioClip { name = name } };
 
