@@ -263,7 +263,6 @@ private string url_skor_ekle = "http://highscore.example/add_high.php?";
 			retry.SetActiveRecursively(true);
 			quit.SetActiveRecursively(true);
 			soundPlayed = true;
-			StartCoroutine(postScore("deneme","20","android"));
 		}
 
 	}

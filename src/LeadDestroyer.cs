@@ -159,6 +159,7 @@ public class LeadDestroyer : MonoBehaviour
 	public void ResetPosition(Vector3 position)
 	{						
 		// Snap every sphere to the new point so none trail across from the old one.
+		this.position = position;
 		destroyerTR.position = position;
 		for (int x = 0; x < destroyerSphereCount; x++)
 			spheres[x].transform.position = destroyerTR.position;

@@ -17,6 +17,7 @@ public class HighScoreTests
 		Run("wait 3");
 		Assert.Matches(@"^1- zeynep +ANDROID +900$", GUI.drawn[2]);
 		Assert.Matches(@"^2- mert +IPHONE +800$", GUI.drawn[3]);
+		Assert.DoesNotContain("deneme", new WWW(Scripts + "get_high.php?count=1000").text);
 	}
 
 	[Fact]

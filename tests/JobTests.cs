@@ -46,6 +46,9 @@ public class JobTests
 		Assert.Equal(2, blade.transform.position.x);
 		Run("up");
 		Assert.False(blade.isActive || blade.GetComponent<TrailRenderer>().enabled);
+		blade.ResetPosition(new Vector3(-2, 1, 0));
+		Run("wait 1");
+		Assert.Equal(-2, blade.transform.position.x);
 	}
 
 	[Fact]
