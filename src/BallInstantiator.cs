@@ -328,12 +328,12 @@ private string url_skor_ekle = "http://highscore.example/add_high.php?";
 			        StartCoroutine(getScore("25"));
 				}
 			
-			    string[] highScores = highScoreText.Split(";"[0]);
+			    string[] highScores = highScoreText.Split(';');
 			    for (int i = 0; i < highScores.Length - 1; i++){
 				    #region scoreDraw
 				    string currentScore = highScores[i];
 				Debug.Log("currentScore : "+currentScore);
-				    string[] componentsOfScore = currentScore.Split(","[0]);
+				    string[] componentsOfScore = currentScore.Split(',');
 				    var my_str =string.Empty+(i+1)+"- "+componentsOfScore[0]+"           "+componentsOfScore[2].ToUpper()+"            "+componentsOfScore[1];
 				    GUI.Label(new Rect(0, positionCountY, 400, 30), my_str);
 				    positionCountY=positionCountY+40;
