@@ -353,7 +353,7 @@ private string url_skor_ekle = "http://highscore.example/add_high.php?";
 					scoreAddedText.text="Sending..";
 					Debug.Log("Skor : "+LeadDestroyer.score.ToString());
 					createOrChangeFile(stringToEdit);
-					StartCoroutine(postScore(stringToEdit.ToString(),LeadDestroyer.score.ToString(),Application.platform.ToString()));
+					StartCoroutine(postScore(stringToEdit,LeadDestroyer.score.ToString(),Application.platform.ToString()));
 				}
 				
 		 }
