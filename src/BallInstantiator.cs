@@ -243,8 +243,7 @@ private string url_skor_ekle = "http://highscore.example/add_high.php?";
 			 timer += Time.deltaTime;
              if ( timer >= instantiateInterval )
              {
-               Transform ball;
-				ball = ballsPool.Instantiate(balls.ballTypes[Random.Range(0, balls.ballTypes.Length)]);
+               Transform ball = ballsPool.Instantiate(balls.ballTypes[Random.Range(0, balls.ballTypes.Length)]);
 				ball.rigidbody.velocity = Vector3.zero;
                 ball.position = new Vector3(Random.Range(ballInstantiator.collider.bounds.min.x, ballInstantiator.collider.bounds.max.x), ballInstantiator.position.y, ballInstantiator.position.z);
             	ball.rigidbody.AddForce(new Vector3(Random.Range(-minAngle, maxAngle), 1, 0) * Random.Range(upForceMin, upForceMax), ForceMode.Impulse);

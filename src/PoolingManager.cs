@@ -39,9 +39,8 @@ public class PoolingManager {
 		}
 		else
 		{
-			Transform t;
 			// Made when the pool is empty. It joins the pool when passed to Destroy.
-			t = UnityEngine.Object.Instantiate(obj) as Transform;
+			Transform t = UnityEngine.Object.Instantiate(obj) as Transform;
 			t.name = String.Empty + t.GetInstanceID();
 			return t;
 		}
